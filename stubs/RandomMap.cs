@@ -88,7 +88,7 @@ public abstract class RandomMap
 
 	public abstract void Main();
 
-	public static string Call(string name, params object[] args) =>
+	private static string Call(string name, params object[] args) =>
 		name + "(" + string.Join(", ", args.Select(a => a is float f ? f.ToString("0.##", CultureInfo.InvariantCulture) : a ?? "null")) + ")";
 	private void Condition(string name, params object[] args) => Triggers[^1].Conditions.Add(Call(name, args));
 	private void Effect(string name, params object[] args) => Triggers[^1].Effects.Add(Call(name, args));
