@@ -211,10 +211,10 @@ public partial class RMScript : RandomMap
 		}
 
 		// adaptive armies
-		int adaptiveInt = bIsPlayer3Human?24:18;
+		int adaptiveArmySize = bIsPlayer3Human?24:18;
 		// These coordinates are raw meters, unlike the node positions, which go through
 		// XMetersToFraction and ZMetersToFraction.
-		UtilsNC_SetUpAdaptiveArmySpawn(7, 4, 45f, adaptiveInt, new Vector<float> {X = 355, Z = 297}, isFlipMode); 
+		UtilsNC_SetUpAdaptiveArmySpawn(7, 4, 45f, adaptiveArmySize, new Vector<float> {X = 355, Z = 297}, isFlipMode); 
  		// Three point-difference attacks are tiered, with arguments 6/3, 12/6 and 20/10, all sent
  		// from the same point as the adaptive spawn.
  		UtilsNC_PointDifferenceAttack( 6, 3, new Vector<float>
