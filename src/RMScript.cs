@@ -321,7 +321,7 @@ public partial class RMScript : RandomMap
 			{
 				CreateTrigger("_COOP_PROTIP", true, true);
 				TriggerEffect_ShowProtip("TIP_B04_Coop_Gameplay");
-			};
+			}
 				
 
 
