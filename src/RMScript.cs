@@ -315,9 +315,7 @@ public partial class RMScript : RandomMap
 		CreateTrigger("_FACTORY_REMINDER_PROTIP", true, true);
 		TriggerEffect_ShowProtip("TIP_B04_Factory_Reminder");
         
-        // This checks IsPlayerHuman(3) again instead of reusing bIsPlayer3Human; both test the
-        // same player.
-        if (IsPlayerHuman(3))
+        if (bIsPlayer3Human)
 			{
 				CreateTrigger("_COOP_PROTIP", true, true);
 				TriggerEffect_ShowProtip("TIP_B04_Coop_Gameplay");
